@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using LivingDoc.CLI.Extensions;
 using LivingDoc.Dtos;
 using LivingDoc.Dtos.StepDefinitionReports;
 

@@ -1,0 +1,7 @@
+namespace LivingDoc.Dtos.StepDefinitionReports
+{
+    public class StepReports
+    {
+        public UnusedStepDefinitionReport UnusedStepDefinitionReport { get; set; }
+    }
+}

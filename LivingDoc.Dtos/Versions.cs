@@ -1,0 +1,8 @@
+namespace LivingDoc.Dtos
+{
+    public class Versions
+    {
+        public string JSONSchemaVersion { get; set; }
+        public string BuildToolVersion { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the closed analytics library: see the README. No member of it is called.
+namespace SpecFlow.Plus.Shared.Services.Implementations
+{
+    public class EnvironmentFacade : IEnvironment
+    {
+    }
+}

@@ -30,7 +30,8 @@ namespace LivingDoc.CLI.Services
 
             try
             {
-                return JSONParser.FromJson<Report>(File.ReadAllText(reportPath));
+                // The parser gives null, rather than throwing, for text that is not a JSON object.
+                return JSONParser.FromJson<Report>(File.ReadAllText(reportPath)) ?? throw new FormatException("the content is not a JSON object");
             }
             catch (Exception exception)
             {

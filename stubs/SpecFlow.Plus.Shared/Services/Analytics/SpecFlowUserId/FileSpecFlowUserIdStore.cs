@@ -10,7 +10,7 @@ namespace SpecFlow.Plus.Shared.Services.Analytics.SpecFlowUserId
     /// </summary>
     public class FileSpecFlowUserIdStore : ISpecFlowUserIdStore
     {
-        public static readonly string UserIdFilePath = Path.Combine(
+        private static readonly string UserIdFilePath = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create),
             "LivingDoc",
             "userid");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
+using BoDi;
 using LivingDoc.Dtos;
 using LivingDoc.SpecFlowPlugin;
 using SpecFlow.Internal.Json;
@@ -27,29 +28,28 @@ namespace LivingDoc.SpecFlowPlugin
         public void Initialize(RuntimePluginEvents runtimePluginEvents, RuntimePluginParameters runtimePluginParameters, UnitTestProviderConfiguration unitTestProviderConfiguration)
         {
             runtimePluginEvents.CustomizeGlobalDependencies += (sender, args) =>
+                args.ObjectContainer.Resolve<RuntimePluginTestExecutionLifecycleEvents>().AfterTestRun += (_, afterTestRunArgs) => WriteFeatureData(afterTestRunArgs.ObjectContainer);
+        }
+
+        private static void WriteFeatureData(IObjectContainer container)
+        {
+            var settings = ReadSettings(container.Resolve<ISpecFlowJsonLocator>().GetSpecFlowJsonFilePath());
+            if (string.Equals(settings.Enabled?.ToString(), "false", StringComparison.OrdinalIgnoreCase))
             {
-                args.ObjectContainer.Resolve<RuntimePluginTestExecutionLifecycleEvents>().AfterTestRun += (_, afterTestRunArgs) =>
-                {
-                    var container = afterTestRunArgs.ObjectContainer;
-                    var settings = ReadSettings(container.Resolve<ISpecFlowJsonLocator>().GetSpecFlowJsonFilePath());
-                    if (string.Equals(settings.Enabled?.ToString(), "false", StringComparison.OrdinalIgnoreCase))
-                    {
-                        return;
-                    }
+                return;
+            }
 
-                    var testAssembly = container.Resolve<ITestRunnerManager>().TestAssembly;
-                    var featureLanguage = container.Resolve<SpecFlowConfiguration>().FeatureLanguage?.Name;
-                    var report = new Report
-                    {
-                        Nodes = new List<FeaturesNode> { new Parser(new FeatureFileResourceProvider()).Parse(testAssembly, featureLanguage) },
-                        GenerationTime = DateTime.UtcNow
-                    };
-
-                    var outputPath = Path.Combine(Path.GetDirectoryName(testAssembly.Location), settings.FilePath ?? DefaultFilePath);
-                    var json = JSONWriter.ToJson(report, new JsonSerializerSettings(false, false));
-                    File.WriteAllText(outputPath, json, new UTF8Encoding(false));
-                };
+            var testAssembly = container.Resolve<ITestRunnerManager>().TestAssembly;
+            var featureLanguage = container.Resolve<SpecFlowConfiguration>().FeatureLanguage?.Name;
+            var report = new Report
+            {
+                Nodes = new List<FeaturesNode> { new Parser(new FeatureFileResourceProvider()).Parse(testAssembly, featureLanguage) },
+                GenerationTime = DateTime.UtcNow
             };
+
+            var outputPath = Path.Combine(Path.GetDirectoryName(testAssembly.Location), settings.FilePath ?? DefaultFilePath);
+            var json = JSONWriter.ToJson(report, new JsonSerializerSettings(false, false));
+            File.WriteAllText(outputPath, json, new UTF8Encoding(false));
         }
 
         /// <summary>

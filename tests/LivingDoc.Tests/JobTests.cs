@@ -59,6 +59,11 @@ namespace LivingDoc.Tests
             cli.Run("feature-data", "data.json", "--output-type", "JSON", "-o", "report.json");
 
             Assert.Equal("Alpha", cli.ReadReport("report.json").Nodes.Single().Features.Single().Title);
+
+            // A feature written with a null background still has its steps collected.
+            cli.Write("nobg.json", "{\"Nodes\":[{\"Title\":\"P\",\"Features\":[{\"Title\":\"Beta\",\"Tags\":[],\"BackGround\":null}]}]}");
+            cli.Run("feature-data", "nobg.json", "--binding-assemblies", Cli.SampleAssembly, "--output-type", "JSON", "-o", "nobg-report.json");
+            Assert.Equal("Beta", cli.ReadReport("nobg-report.json").Nodes.Single().Features.Single().Title);
         }
 
         [Fact]

@@ -12,8 +12,10 @@ namespace LivingDoc.CLI.Parser
         /// </summary>
         public string MD5Hash(string text)
         {
-            var md5 = new MD5CryptoServiceProvider();
-            return BitConverter.ToString(md5.ComputeHash(new UTF8Encoding().GetBytes(text))).ToLowerInvariant().Replace("-", string.Empty);
+            using (var md5 = new MD5CryptoServiceProvider())
+            {
+                return BitConverter.ToString(md5.ComputeHash(new UTF8Encoding().GetBytes(text))).ToLowerInvariant().Replace("-", string.Empty);
+            }
         }
     }
 }

@@ -50,8 +50,9 @@ namespace LivingDoc.CLI.Services
             var stepDataList = new List<StepInformation>();
             foreach (var featureDataNode in features)
             {
-                // Background steps carry no scenario title and only the feature tags.
-                foreach (var step in featureDataNode.BackGround.Steps)
+                // Background steps carry no scenario title and only the feature tags; a feature
+                // without a background has none.
+                foreach (var step in featureDataNode.BackGround?.Steps ?? new List<StepData>())
                 {
                     var stepData = CreateStepInformation(featureDataNode.Title, null, step.StepKeyword, step.Text, featureDataNode.Tags);
                     stepDataList.Add(stepData);

@@ -22,7 +22,7 @@ namespace LivingDoc.CLI
     /// </summary>
     public class HtmlGenerator : IHtmlGenerator
     {
-        public void CreateStandaloneHtml(Report data, Parameters generateParams)
+        public void CreateStandaloneHtml(Report data, Parameters parameters)
         {
             var appInsightsInstrumentationKey = new AppInsightsInstrumentationKey().Key;
             var container = CreateContainer(appInsightsInstrumentationKey);
@@ -39,11 +39,11 @@ namespace LivingDoc.CLI
             }
 
             var text = template.Replace("<aikey_set_by_cli>", appInsightsInstrumentationKey);
-            text = text.Replace("<title_set_by_cli>", generateParams.Title);
+            text = text.Replace("<title_set_by_cli>", parameters.Title);
 
             // Prefix and URL template only work as a pair; if exactly one is set, linking is
             // skipped for every node.
-            if (string.IsNullOrWhiteSpace(generateParams.WorkItemPrefix) != string.IsNullOrWhiteSpace(generateParams.WorkItemUrlTemplate))
+            if (string.IsNullOrWhiteSpace(parameters.WorkItemPrefix) != string.IsNullOrWhiteSpace(parameters.WorkItemUrlTemplate))
             {
                 Console.WriteLine("Warning: Work Item link configuration is skipped. The --work-item-prefix and --work-item-url-template parameters should be both set!");
             }
@@ -51,17 +51,17 @@ namespace LivingDoc.CLI
             {
                 foreach (var featuresNode in data.Nodes)
                 {
-                    featuresNode.Prefix = generateParams.WorkItemPrefix;
+                    featuresNode.Prefix = parameters.WorkItemPrefix;
                 }
             }
-            text = text.Replace("<url_set_by_cli>", generateParams.WorkItemUrlTemplate);
+            text = text.Replace("<url_set_by_cli>", parameters.WorkItemUrlTemplate);
 
             var json = JSONWriter.ToJson(data, new JsonSerializerSettings(false, false));
             json = EncodeHtmlTags(json);
             // The placeholder is replaced together with its quotes, so the JSON is inserted as a
             // script literal rather than a string.
             text = text.Replace("\"<data_set_by_cli>\"", json);
-            string output = generateParams.Output;
+            string output = parameters.Output;
             File.WriteAllText(output, text, Encoding.UTF8);
 
             SendEvent(container.Resolve<IAnalyticsTransmitter>(), data.HasOutputs());

@@ -7,6 +7,6 @@ namespace LivingDoc.CLI
     /// </summary>
     public interface IHtmlGenerator
     {
-        void CreateStandaloneHtml(Report data, Parameters generateParams);
+        void CreateStandaloneHtml(Report data, Parameters parameters);
     }
 }

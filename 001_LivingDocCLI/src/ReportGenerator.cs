@@ -52,8 +52,8 @@ namespace LivingDoc.CLI
                     var folderFeatureFileProvider = new FolderFeatureFileProvider(featureFileDiscoverer);
                     var parserFromFolder = new Parser.Parser(folderFeatureFileProvider);
 
-                    var functionAndProjectNameFromFolder = parameters.ProjectName ?? new DirectoryInfo(parameters.FeatureFolder).Name;
-                    reportToGenerate = CreateReportFromFeatures(parserFromFolder.Parse(functionAndProjectNameFromFolder, parameters.ProjectLanguage, parameters.WorkItemPrefix, parameters.WorkItemUrlTemplate));
+                    var projectNameFromFolder = parameters.ProjectName ?? new DirectoryInfo(parameters.FeatureFolder).Name;
+                    reportToGenerate = CreateReportFromFeatures(parserFromFolder.Parse(projectNameFromFolder, parameters.ProjectLanguage, parameters.WorkItemPrefix, parameters.WorkItemUrlTemplate));
                     break;
                 case GeneratorSource.TestAssembly:
                     if (!File.Exists(parameters.TestAssembly))
@@ -71,8 +71,8 @@ namespace LivingDoc.CLI
                     var parser = new Parser.Parser(testAssemblyFeatureFileProvider);
                     featureResourceNamingConvention = testAssemblyFeatureFileProvider.GetFeatureResourceNamingConvention();
 
-                    var functionAndProjectName = parameters.ProjectName ?? fileAssembly.GetName().Name;
-                    reportToGenerate = CreateReportFromFeatures(parser.Parse(functionAndProjectName, parameters.ProjectLanguage, parameters.WorkItemPrefix, parameters.WorkItemUrlTemplate));
+                    var projectName = parameters.ProjectName ?? fileAssembly.GetName().Name;
+                    reportToGenerate = CreateReportFromFeatures(parser.Parse(projectName, parameters.ProjectLanguage, parameters.WorkItemPrefix, parameters.WorkItemUrlTemplate));
 
                     break;
                 case GeneratorSource.FeatureDataJson:

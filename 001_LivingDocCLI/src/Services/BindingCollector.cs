@@ -88,16 +88,16 @@ namespace LivingDoc.CLI.Services
             };
             
             var scopeAttributes = Attribute.GetCustomAttributes(method, typeof(ScopeAttribute));
-            var methodScopInfos = CreateScopeInfo(scopeAttributes, ScopeLevelType.Method); 
-            bindingInfo.ScopeInfo.AddRange(methodScopInfos);
+            var methodScopeInfos = CreateScopeInfo(scopeAttributes, ScopeLevelType.Method); 
+            bindingInfo.ScopeInfo.AddRange(methodScopeInfos);
 
             // Class-level scopes are added after method-level ones, so method scopes are tried
             // first when matching.
             if (method.DeclaringType != null)
             {
                 var typeScopeAttributes = Attribute.GetCustomAttributes(method.DeclaringType, typeof(ScopeAttribute));
-                var typeScopInfos = CreateScopeInfo(typeScopeAttributes, ScopeLevelType.Class);
-                bindingInfo.ScopeInfo.AddRange(typeScopInfos);
+                var typeScopeInfos = CreateScopeInfo(typeScopeAttributes, ScopeLevelType.Class);
+                bindingInfo.ScopeInfo.AddRange(typeScopeInfos);
             }
             
             bindings.Add(bindingInfo);

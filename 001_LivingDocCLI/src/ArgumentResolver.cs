@@ -238,7 +238,7 @@ namespace LivingDoc.CLI
                 throw new CLIException("No files are matching the pattern: " + parameter);
             }
 
-            if (!enableMultipleFiles && resultFiles.Count() > 1)
+            if (!enableMultipleFiles && resultFiles.Count > 1)
             {
                 throw new CLIException("Multiple files are matching the pattern: " + parameter);
             }

@@ -24,7 +24,7 @@ namespace LivingDoc.CLI
         /// </summary>
         public static ServiceProvider BuildServiceProvider()
          {
-            var serviceProvider = new ServiceCollection()
+            return new ServiceCollection()
                 .AddScoped<ArgumentResolver>()
                 .AddScoped<IConsole, SystemConsole>()
                 .AddScoped<IReportGenerator, ReportGenerator>()
@@ -38,8 +38,6 @@ namespace LivingDoc.CLI
                 .AddScoped<IBindingCollector, BindingCollector>()
                 .AddScoped<IUnusedStepDefinitionCollector, UnusedStepDefinitionCollector>()
                 .BuildServiceProvider();
-
-            return serviceProvider;
         }
     }
 }

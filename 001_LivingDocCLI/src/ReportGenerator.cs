@@ -83,7 +83,7 @@ namespace LivingDoc.CLI
                         throw new CLIException("Invalid FeatureData.json, no 'Nodes' property was found.");
                     }
 
-                    if (reportFromFeatureDataJson?.Nodes?.Count == 0)
+                    if (reportFromFeatureDataJson.Nodes.Count == 0)
                     {
                         throw new CLIException("Invalid FeatureData.json, the 'Nodes' property is empty.\nYou might have used a TestExecution.json which has to be passed in with the --test-execution-json option.");
                     }

@@ -20,7 +20,6 @@ namespace LivingDoc.SpecFlowPlugin
             // throw.
             return assembly.GetManifestResourceNames()
                 .Where(r => r.EndsWith(".feature"))
-                .ToList()
                 .Select(fn =>
                     new FeatureFileResource(assemblyName, fn.Substring(assemblyName.Length + 1), GetContent(assembly, fn)))
                 .ToList();
@@ -28,15 +27,13 @@ namespace LivingDoc.SpecFlowPlugin
 
         private string GetContent(Assembly assembly, string resourceIdentifier)
         {
-            string content = null;
             // GetManifestResourceStream can return null, and the reader would then throw; names
             // come from GetManifestResourceNames, so each should resolve.
             using(Stream fileStream = assembly.GetManifestResourceStream(resourceIdentifier))
             using(StreamReader streamReader = new StreamReader(fileStream))
             {
-                content = streamReader.ReadToEnd();
+                return streamReader.ReadToEnd();
             }
-            return content;
         }
     }
 }

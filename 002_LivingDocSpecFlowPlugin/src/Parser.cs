@@ -313,14 +313,7 @@ namespace LivingDoc.SpecFlowPlugin
             // The default language applies only to files with no language header of their own.
             var tokenMatcher = new TokenMatcher(new SpecFlowGherkinDialectProvider(defaultLanguage));
 
-            try
-            {
-                return _gherkinParser.Parse(new TokenScanner(new StringReader(featureFileContent)), tokenMatcher);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            return _gherkinParser.Parse(new TokenScanner(new StringReader(featureFileContent)), tokenMatcher);
         }
     }
 }

@@ -371,16 +371,8 @@ namespace LivingDoc.CLI.Parser
             var matcher = new TokenMatcher(new SpecFlowGherkinDialectProvider(defaultLanguage));
 
             var reader = new StringReader(featureFileContent);
-            try
-            {
-                // Gherkin syntax errors propagate to the caller and stop the whole parse.
-                return _gherkinParser.Parse(new TokenScanner(reader), matcher);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
-
+            // Gherkin syntax errors propagate to the caller and stop the whole parse.
+            return _gherkinParser.Parse(new TokenScanner(reader), matcher);
         }
 
         /// <summary>

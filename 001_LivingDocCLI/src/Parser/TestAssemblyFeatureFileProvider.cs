@@ -60,16 +60,13 @@ namespace LivingDoc.CLI.Parser
 
         private string GetContent(string resourceIdentifier)
         {
-            string result = null;
             // The StreamReader reads with its default encoding detection; a missing resource would
             // give a null stream here.
             using (Stream stream = assembly.GetManifestResourceStream(resourceIdentifier))
             using (StreamReader reader = new StreamReader(stream))
             {
-                result = reader.ReadToEnd();
+                return reader.ReadToEnd();
             }
-
-            return result;
         }
     }
 }

@@ -98,7 +98,7 @@ namespace LivingDoc.CLI.Services
         /// </summary>
         private static UnusedStepDefinition BuildUnusedStepDefinition(BindingInfo bindingInfo)
         {
-            var unusedStepDefinition = new UnusedStepDefinition
+            return new UnusedStepDefinition
             {
                 ClassName = bindingInfo.ClassName,
                 MethodName = bindingInfo.MethodName,
@@ -114,7 +114,6 @@ namespace LivingDoc.CLI.Services
                     })
                     .ToList()
             };
-            return unusedStepDefinition;
         }
     }
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace LivingDoc.CLI.Parser
 {
     /// <summary>
@@ -10,13 +8,5 @@ namespace LivingDoc.CLI.Parser
         string[] GetFeatureFiles();
         string FeaturesFolder { get; }
         string GetContent(string featureFilePath);
-    }
-
-    /// <summary>
-    /// Supplies feature files read from resources rather than from a folder.
-    /// </summary>
-    public interface IFeatureFileProvider
-    {
-        IEnumerable<FeatureFile> GetFeatureFileResources();
     }
 }
